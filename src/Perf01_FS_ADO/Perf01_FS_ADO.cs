@@ -25,9 +25,9 @@ public static partial class Perf01
     {
         var c = conn.CreateCommand();
         try
-        { 
-           c.CommandText = "DROP DATABASE " + CheckedName(name);
-           var rowcount = c.ExecuteNonQuery();
+        {
+            c.CommandText = "DROP DATABASE " + CheckedName(name);
+            c.ExecuteNonQuery();
         }
         catch (Exception)
         {
@@ -40,7 +40,7 @@ public static partial class Perf01
         var c = conn.CreateCommand();
         // first create the database
         c.CommandText = "CREATE DATABASE " + CheckedName(name);
-        var rowcount = c.ExecuteNonQuery();
+        c.ExecuteNonQuery();
 
         // Ok, we have created the database.
         // Next, create the tables, indexes etc.
@@ -49,16 +49,16 @@ public static partial class Perf01
         foreach (var cmd in cmds)
         {
             c.CommandText = cmd;
-            rowcount = c.ExecuteNonQuery();
+            c.ExecuteNonQuery();
         }
 
         // we are all done with the script, commit changes
         c.CommandText = "COMMIT";
-        rowcount = c.ExecuteNonQuery();
+        c.ExecuteNonQuery();
 
         // and close the database
         c.CommandText = "CLOSE " + name;
-        rowcount = c.ExecuteNonQuery();
+        c.ExecuteNonQuery();
     }
 
     public static void AddRows(RdmConnection conn)
@@ -68,7 +68,7 @@ public static partial class Perf01
         c.CommandText = "INSERT INTO Simple VALUES 1";
         for (int x = 1; x <= NumRows; x++)
         {
-            var rowcount = c.ExecuteNonQuery();
+            c.ExecuteNonQuery();
         }
         sw.Stop();
         Console.WriteLine("Add {0} rows:\t\t\t\t\t{1} millisecs", NumRows, sw.ElapsedMilliseconds);
@@ -90,7 +90,7 @@ public static partial class Perf01
         var sw = Stopwatch.StartNew();
         var c = conn.CreateCommand();
         c.CommandText = "UPDATE Simple SET int_col = int_col + 1";
-        var rowcount = c.ExecuteNonQuery();
+        c.ExecuteNonQuery();
         sw.Stop();
         Console.WriteLine("Updating {0} rows:\t\t\t\t{1} millisecs", NumRows, sw.ElapsedMilliseconds);
     }
@@ -100,7 +100,7 @@ public static partial class Perf01
         var sw = Stopwatch.StartNew();
         var c = conn.CreateCommand();
         c.CommandText = "DELETE FROM Simple";
-        var rowcount = c.ExecuteNonQuery();
+        c.ExecuteNonQuery();
         sw.Stop();
         Console.WriteLine("Deleting {0} rows:\t\t\t\t{1} millisecs", NumRows, sw.ElapsedMilliseconds);
     }
@@ -130,7 +130,7 @@ namespace Demo
             Perf01.Cleanup(Perf01.Connection);
             Console.WriteLine("");
             Console.WriteLine("Hit <Enter> to continue");
-            var str = Console.ReadLine();
+            Console.ReadLine();
         }
     }
 }
