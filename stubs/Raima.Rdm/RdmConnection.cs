@@ -57,7 +57,7 @@ namespace Raima.Rdm
                 var verb = m.Groups[1].Value.ToUpperInvariant();
                 var file = m.Groups[2].Value + ".db";
                 if (verb != "CLOSE" && (verb == "CREATE DATABASE") == File.Exists(file))
-                    throw new InvalidOperationException(sql + ": the database " + (File.Exists(file) ? "exists" : "does not exist"));
+                    throw new InvalidOperationException(sql + ": the database " + (verb == "CREATE DATABASE" ? "exists" : "does not exist"));
                 if (verb == "DROP DATABASE")
                 {
                     File.Delete(file);
